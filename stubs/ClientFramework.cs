@@ -287,7 +287,6 @@ namespace Ice.Lib.Searches
             SearchOptions opts = new SearchOptions(SearchMode.AutoSearch);
             opts.NamedSearch.WhereClauses = whereClauses;
             opts.DataSetMode = dataSetMode;
-            
             return opts;
         }
     }
