@@ -82,8 +82,7 @@ namespace Erp.Adapters
             bool _retVal = true;
             try
             {
-                 bool _preMethodResult = this.OnBeforeAdapterMethod("GetNewUSState");
-                if (_preMethodResult == true)
+                if (this.OnBeforeAdapterMethod("GetNewUSState"))
                 {
                      this.OnAfterAdapterMethod("GetNewUSState");
                 }
