@@ -65,7 +65,7 @@ namespace Erp.Adapters
         public override void FormatGridColumns(Ice.Lib.Searches.SearchOptions opts)
         {
             oSearchForm.ClearEpiSearchColumns();
-            ((System.Windows.Forms.Control)(this.oSearchForm)).Text = Ice.Lib.Framework.EpiString.GetString("VendorStateSearch");
+            this.oSearchForm.Text = Ice.Lib.Framework.EpiString.GetString("VendorStateSearch");
             System.Collections.ArrayList columnInfo = new System.Collections.ArrayList();
             Ice.Lib.Searches.EpiSearchColumn USState = new Ice.Lib.Searches.EpiSearchColumn("US1099State", 100, Ice.Lib.Searches.EpiSearchAlign.Left);
             columnInfo.AddRange(new object[] { USState});
