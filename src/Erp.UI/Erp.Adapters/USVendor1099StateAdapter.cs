@@ -67,8 +67,8 @@ namespace Erp.Adapters
             oSearchForm.ClearEpiSearchColumns();
             this.oSearchForm.Text = Ice.Lib.Framework.EpiString.GetString("VendorStateSearch");
             System.Collections.ArrayList columnInfo = new System.Collections.ArrayList();
-            Ice.Lib.Searches.EpiSearchColumn USState = new Ice.Lib.Searches.EpiSearchColumn("US1099State", 100, Ice.Lib.Searches.EpiSearchAlign.Left);
-            columnInfo.AddRange(new object[] { USState});
+            Ice.Lib.Searches.EpiSearchColumn us1099StateColumn = new Ice.Lib.Searches.EpiSearchColumn("US1099State", 100, Ice.Lib.Searches.EpiSearchAlign.Left);
+            columnInfo.AddRange(new object[] { us1099StateColumn});
             for (int i = 0; i < columnInfo.Count; ++i) {
                 if (i == (columnInfo.Count - 1)) {
                     oSearchForm.SetEpiSearchColumn((Ice.Lib.Searches.EpiSearchColumn) columnInfo[i], true);
