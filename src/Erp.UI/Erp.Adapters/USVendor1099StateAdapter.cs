@@ -113,9 +113,9 @@ namespace Erp.Adapters
                 Ice.Lib.Searches.EpiSearchEngine _engine;
                 if ((opts.SearchMode == Ice.Lib.Searches.SearchMode.PreLoaded) && (opts.SearchName.Length < 1))
                 {
-                    string _keepPreLoadName = opts.PreLoadSearchFilter;
+                    string _keepPreLoadFilter = opts.PreLoadSearchFilter;
                     opts = Ice.Lib.Searches.SearchOptions.CreateRuntimeSearch(opts.NamedSearch.WhereClauses, opts.DataSetMode);
-                    opts.PreLoadSearchFilter = _keepPreLoadName;
+                    opts.PreLoadSearchFilter = _keepPreLoadFilter;
                 }
                 if(opts.StartsWithColumn.Length < 1)
                     opts.StartsWithColumn = this.startsWithColumn;
